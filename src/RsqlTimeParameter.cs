@@ -1,0 +1,54 @@
+using System;
+
+using Garrovia.Rdm.Util;
+
+namespace Garrovia.Rdm.Sql
+{
+	/// <summary>
+	/// Time parameter that keeps the DateTime for display and its server form for sending.
+	/// </summary>
+	public class RsqlTimeParameter : RsqlParameter
+	{
+		public RsqlTimeParameter(RsqlStatement stmt, string parameterName, DateTime time)
+		: base(stmt, parameterName)
+		{
+			AssignMethod = stmt.AssignTimeParam;
+			this.time = time;
+			this.i = DateTimeConverter.RTimeFromTime(time);
+		}
+
+		public override string AsString()
+		{
+			return time.ToString();
+		}
+
+		public override byte[] AsBytes()
+		{
+			return BitConverter.GetBytes(i);
+		}
+
+		public override int AsInt32()
+		{
+			return i;
+		}
+
+		public override long AsInt64()
+		{
+			return i;
+		}
+
+		public override int AsTime()
+		{
+			return i;
+		}
+
+		public override TimestampVal AsTimestamp()
+		{
+			// As a timestamp, the time is paired with date value 0.
+			return new TimestampVal(0, i);
+		}
+
+		int i;
+		DateTime time;
+	}
+}
