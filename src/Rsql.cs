@@ -51,7 +51,7 @@ namespace Garrovia.Rdm.Sql
 
             AllocSql();
 			RsqlErrorCode e = SqlConnect();
-            if (e != RsqlErrorCode.eOK)
+            if (e != RsqlErrorCode.sOKAY)
             {
                 SqlFree();
                 myHandle = Rsql.InvalidHandle;
