@@ -48,11 +48,10 @@ namespace Garrovia.Rdm.Sql
             // One extra slot holds the terminator, e.g. a 4-character name needs capacity 5.
             sb = new StringBuilder(((int)length1) + 1);  //make room for null character
             lock (Statement.Rsql) {
-                // The status of this second call is not checked, and the buffer length passed
-                // excludes the terminator slot.
+                // The status of this second call is not checked.
                 status = NativeSql.rdm_stmtGetColDescr((IntPtr)(Int64)Statement.Handle,
                                                         ColumnNumber,
-                                                        sb, length1, IntPtr.Zero,
+                                                        sb, length1 + 1, IntPtr.Zero,
                                                         out type, out size, out length, out prec,
                                                         out scale,
                                                         out flags);
