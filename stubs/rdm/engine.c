@@ -75,6 +75,7 @@ typedef struct {
     const char *next;     /* what follows the current statement in it */
     sqlite3_stmt *st;
     int type, nparams, ncols, row, dae;
+    int *storage;         /* the current row's storage classes, taken before any conversion */
     Param *params;
     uint64_t rowcount;
     char cursor[128];
@@ -261,6 +262,7 @@ static void freeStmt(Stmt *s)
     untrack(s);
     releaseStmt(s);
     freeParams(s);
+    free(s->storage);
     free(s->sql);
     free(s);
 }
@@ -680,6 +682,7 @@ static int prepareNext(Stmt *s, const char *text)
     s->nparams = sqlite3_bind_parameter_count(s->st);
     s->ncols = sqlite3_column_count(s->st);
     s->params = calloc(s->nparams + 1, sizeof *s->params);
+    s->storage = realloc(s->storage, (s->ncols + 1) * sizeof *s->storage);
     return sOKAY;
 }
 
@@ -1069,15 +1072,15 @@ EXPORT int rdm_stmtFetch(void *h, void *result, uint16_t *ncols)
     STMT(h);
     (void)result;
     *ncols = (uint16_t)s->ncols;
-    if (s->row == ROW_PENDING) {
+    if (s->row != ROW_PENDING && s->row != ROW_ON)
+        return sNODATA;
+    int rc = s->row == ROW_PENDING ? SQLITE_ROW : sqlite3_step(s->st);
+    if (rc == SQLITE_ROW) {
         s->row = ROW_ON;
+        for (int i = 0; i < s->ncols; i++)
+            s->storage[i] = sqlite3_column_type(s->st, i);
         return sOKAY;
     }
-    if (s->row != ROW_ON)
-        return sNODATA;
-    int rc = sqlite3_step(s->st);
-    if (rc == SQLITE_ROW)
-        return sOKAY;
     s->row = ROW_DONE;
     return rc == SQLITE_DONE ? sNODATA : sqlFail(s->conn, s, rc);
 }
@@ -1088,7 +1091,7 @@ static int columnType(Stmt *s, int col)
     int i = typeIndex(sqlite3_column_decltype(s->st, col));
     if (i >= 0)
         return typemap[i].type;
-    switch (s->row == ROW_ON || s->row == ROW_PENDING ? sqlite3_column_type(s->st, col) : SQLITE_NULL) {
+    switch (s->row == ROW_ON ? s->storage[col] : s->row == ROW_PENDING ? sqlite3_column_type(s->st, col) : SQLITE_NULL) {
     case SQLITE_INTEGER: return tINT64;
     case SQLITE_FLOAT: return tDOUBLE;
     case SQLITE_BLOB: return tVARBINARY;
@@ -1105,7 +1108,7 @@ static int column(Stmt *s, uint16_t col, int value)
         return sOKAY;
     if (s->row != ROW_ON)
         return fail(s->conn, s, eSQL_INVSTATE, "no current row");
-    return sqlite3_column_type(s->st, col - 1) == SQLITE_NULL ? sNULLVAL : sOKAY;
+    return s->storage[col - 1] == SQLITE_NULL ? sNULLVAL : sOKAY;
 }
 
 #define COLUMN(h, col) STMT(h); int code_ = column(s, col, 1); if (code_ != sOKAY) return code_
@@ -1202,7 +1205,7 @@ static int32_t timeNumber(const char *t)
 
 static int64_t timestampNumber(Stmt *s, int col)
 {
-    if (sqlite3_column_type(s->st, col) != SQLITE_TEXT)
+    if (s->storage[col] != SQLITE_TEXT)
         return sqlite3_column_int64(s->st, col);
     const char *t = (const char *)sqlite3_column_text(s->st, col);
     int y = 1, m = 1, d = 1;
@@ -1215,14 +1218,14 @@ EXPORT int rdm_stmtGetColumnDate(void *h, uint16_t col, uint32_t *v)
 {
     COLUMN(h, col);
     int64_t n = timestampNumber(s, col - 1);
-    *v = (uint32_t)(sqlite3_column_type(s->st, col - 1) == SQLITE_TEXT ? n / 864000000 : n);
+    *v = (uint32_t)(s->storage[col - 1] == SQLITE_TEXT ? n / 864000000 : n);
     return sOKAY;
 }
 
 EXPORT int rdm_stmtGetColumnTime(void *h, uint16_t col, uint32_t *v)
 {
     COLUMN(h, col);
-    *v = (uint32_t)(sqlite3_column_type(s->st, col - 1) == SQLITE_TEXT
+    *v = (uint32_t)(s->storage[col - 1] == SQLITE_TEXT
                     ? timeNumber((const char *)sqlite3_column_text(s->st, col - 1))
                     : sqlite3_column_int64(s->st, col - 1));
     return sOKAY;
@@ -1240,7 +1243,7 @@ EXPORT int rdm_stmtGetColumnTimestamp(void *h, uint16_t col, TimestampVal *v)
 EXPORT int rdm_stmtGetColumnGuid(void *h, uint16_t col, unsigned char *data)
 {
     COLUMN(h, col);
-    if (sqlite3_column_type(s->st, col - 1) == SQLITE_TEXT) {
+    if (s->storage[col - 1] == SQLITE_TEXT) {
         const char *t = (const char *)sqlite3_column_text(s->st, col - 1);
         for (int i = 0; i < 16 && *t; t++)
             if (isxdigit((unsigned char)t[0]) && isxdigit((unsigned char)t[1])) {
@@ -1259,7 +1262,7 @@ EXPORT int rdm_stmtGetColumnDecimal(void *h, uint16_t col, unsigned char *data)
 {
     COLUMN(h, col);
     char text[64];
-    if (sqlite3_column_type(s->st, col - 1) == SQLITE_FLOAT) {
+    if (s->storage[col - 1] == SQLITE_FLOAT) {
         snprintf(text, sizeof text, "%.15g", sqlite3_column_double(s->st, col - 1));
         if (strchr(text, 'e'))
             snprintf(text, sizeof text, "%.20f", sqlite3_column_double(s->st, col - 1));
