@@ -6,7 +6,7 @@ using Garrovia.Rdm.Sql;
 
 namespace Garrovia.Rdm
 {
-    public sealed class RdmCommand : DbCommand
+    public sealed class RdmCommand : DbCommand, IDbCommand
     {
         private RdmConnection   myConnection;
         private RdmDataReader   myReader;
