@@ -414,7 +414,7 @@ EXPORT int rdm_sqlSetOption(void *h, const char *key, const char *value)
     } else if (!strcasecmp(key, "timeout")) {
         char *end;
         long t = strtol(value, &end, 10);
-        if (!*value || *end || t < 0 || t > 86400)
+        if (!*value || *end || t < 0 || t > INT32_MAX / 1000)
             return fail(c, NULL, eINVOPTIONVALUE, "timeout must be 0 or more seconds");
         c->timeout = (int)t;
         if (c->db)
@@ -568,7 +568,7 @@ static int isIdent(int ch)
     return isalnum(ch) || ch == '_' || ch == '$';
 }
 
-/* Where the next byte outside quotes and comments lies that is not space; quotes are skipped whole. */
+/* The byte after p, past the whole of a quoted string or name that starts there. */
 static const char *skipQuoted(const char *p)
 {
     if (*p == '\'' || *p == '"' || *p == '`' || *p == '[') {
