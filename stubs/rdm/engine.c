@@ -886,6 +886,16 @@ EXPORT int rdm_stmtAssignTimestampParam(void *h, const char *name, uint16_t parn
     return setInt(s, parno, (int64_t)v.date * 864000000 + v.time);
 }
 
+/* A parameter with no value of its own: null, or a blob or clob sent at execution. */
+static int setKind(Stmt *s, uint16_t parno, int kind)
+{
+    Param *p = param(s, parno);
+    if (!p)
+        return eSQL_PARNUMBER;
+    p->kind = kind;
+    return sOKAY;
+}
+
 static int setReal(Stmt *s, uint16_t parno, double v)
 {
     Param *p = param(s, parno);
@@ -914,11 +924,7 @@ EXPORT int rdm_stmtAssignNullParam(void *h, const char *name, uint16_t parno)
 {
     STMT(h);
     (void)name;
-    Param *p = param(s, parno);
-    if (!p)
-        return eSQL_PARNUMBER;
-    p->kind = P_NULL;
-    return sOKAY;
+    return setKind(s, parno, P_NULL);
 }
 
 EXPORT int rdm_stmtAssignStringParam(void *h, const char *name, uint16_t parno, const char *data)
@@ -1016,27 +1022,18 @@ EXPORT int rdm_stmtAssignDecimalParam(void *h, const char *name, uint16_t parno,
     return setBytes(s, parno, P_TEXT, text, strlen(text));
 }
 
-static int setDae(Stmt *s, uint16_t parno, int kind)
-{
-    Param *p = param(s, parno);
-    if (!p)
-        return eSQL_PARNUMBER;
-    p->kind = kind;
-    return sOKAY;
-}
-
 EXPORT int rdm_stmtAssignBlobParam(void *h, const char *name, uint16_t parno)
 {
     STMT(h);
     (void)name;
-    return setDae(s, parno, P_DAE_BLOB);
+    return setKind(s, parno, P_DAE_BLOB);
 }
 
 EXPORT int rdm_stmtAssignClobParam(void *h, const char *name, uint16_t parno)
 {
     STMT(h);
     (void)name;
-    return setDae(s, parno, P_DAE_CLOB);
+    return setKind(s, parno, P_DAE_CLOB);
 }
 
 /* ---- results ---------------------------------------------------------------------------- */
