@@ -188,6 +188,19 @@ namespace Garrovia.Rdm.Sql
             lock (Rsql)
             {
                 sqlCode = NativeSql.rsqlMoreResults((IntPtr)(long)Handle);
+                // The native call gives no column count: the columns of the new result are
+                // counted by describing them until the engine refuses one.
+                if (sqlCode == RsqlErrorCode.sOKAY)
+                {
+                    ushort numCols = 0;
+                    ulong nameLength;
+                    while (NativeSql.rdm_stmtGetColDescr((IntPtr)(long)Handle, (short)(numCols + 1), IntPtr.Zero, 0, out nameLength,
+                               IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero) == RsqlErrorCode.sOKAY)
+                    {
+                        numCols++;
+                    }
+                    ColumnCount = numCols;
+                }
             }
             switch (sqlCode)
             {

@@ -214,14 +214,25 @@ namespace Garrovia.Rdm.Tests
                 {
                     Assert.Equal(2, reader.RecordsAffected);
                 }
-                using (RdmDataReader reader = Command(conn, "select id from typed where id = 1; select i16 from typed where id = 2").ExecuteReader())
+                using (RdmDataReader reader = Command(conn, "select id, i16 from typed where id = 1; select count(*) from typed").ExecuteReader())
                 {
+                    Assert.Equal(2, reader.FieldCount);
                     Assert.True(reader.Read());
-                    Assert.Equal(1, reader.GetValue(0));
+                    Assert.Equal(new object[] { 1, (short)5 }, new[] { reader.GetValue(0), reader.GetValue(1) });
                     Assert.False(reader.Read());
                     Assert.True(reader.NextResult());
+                    Assert.Equal(1, reader.FieldCount);
                     Assert.True(reader.Read());
-                    Assert.Equal((short)5, reader.GetValue(0));
+                    Assert.Equal(2L, reader.GetValue(0));
+                    Assert.False(reader.NextResult());
+                }
+                using (RdmDataReader reader = Command(conn, "update typed set i16 = i16 where id = 1; select id, i16, ansi from typed where id = 1").ExecuteReader())
+                {
+                    Assert.Equal(0, reader.FieldCount);
+                    Assert.True(reader.NextResult());
+                    Assert.Equal(3, reader.FieldCount);
+                    Assert.True(reader.Read());
+                    Assert.Equal(new object[] { 1, (short)5, "ansi" }, new[] { reader.GetValue(0), reader.GetValue(1), reader.GetValue(2) });
                     Assert.False(reader.NextResult());
                 }
             }

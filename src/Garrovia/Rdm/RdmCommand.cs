@@ -566,7 +566,11 @@ namespace Garrovia.Rdm
         internal bool MoreResults()
         {
             _validate();
-            return mySqlStmt.MoreResults();
+            if (!mySqlStmt.MoreResults())
+                return false;
+            // Each further result has its own columns, whatever the first statement's type.
+            myColumnCount = mySqlStmt.ColumnCount;
+            return true;
         }
 
         private void init(string text, RdmConnection connection)
