@@ -83,8 +83,12 @@ namespace Garrovia.Rdm.Sql
         internal static extern RsqlErrorCode rdm_sqlTransact(IntPtr hConn, StmtType type, TransactionType trType, String id);
 
         // error functions
+        /// <summary>
+        /// The state and message point to the engine's own strings, which the caller copies and
+        /// never frees.
+        /// </summary>
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
-        internal static extern RsqlErrorCode rdm_getErrorMsg(RsqlErrorCode error, ref string state, ref string errorMessage);
+        internal static extern RsqlErrorCode rdm_getErrorMsg(RsqlErrorCode error, ref IntPtr state, ref IntPtr errorMessage);
 
         /// <summary>
         /// Connection-level error text. len is the buffer capacity and must not exceed the

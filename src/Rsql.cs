@@ -94,8 +94,10 @@ namespace Garrovia.Rdm.Sql
 				{
 					SqlCloseDb(oldName);
 				}
-				// open new database
-				SqlOpenDb(value, OpenMode);
+				// open new database; a name the engine fails to open is not recorded
+				RsqlErrorCode e = SqlOpenDb(value, OpenMode);
+				if (e != RsqlErrorCode.sOKAY)
+					throw new RdmException(e, "SqlOpenDb");
 				myDatabaseName = value;
 			}
 		}
@@ -272,12 +274,14 @@ namespace Garrovia.Rdm.Sql
 		#endregion
 		/// <summary>
 		/// Can be called more than once. RdmException from disconnect or free is swallowed, so the
-		/// handle is always cleared, even if disconnect fails and SqlFree never runs.
+		/// handle is always cleared; SqlFree runs even if disconnect fails.
 		/// </summary>
 		public void Free() {
 			if (myHandle != 0L) {
 				try {
                     SqlDisconnect();
+				} catch (RdmException) {}
+				try {
 				    SqlFree();
 				} catch (RdmException) {}
 				myHandle = 0L;

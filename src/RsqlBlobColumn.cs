@@ -12,8 +12,7 @@ namespace Garrovia.Rdm.Sql
 		private UInt16 myColumn;
 		private int myMaximum;
 		/// <summary>
-		/// Read position used by AsBytes. It only moves forward, so a second AsBytes call continues
-		/// from where the first one stopped and returns nothing once the blob is exhausted.
+		/// Read position used by AsBytes, which starts each call from the beginning of the blob.
 		/// </summary>
 		private UInt32 myOffset;
 
@@ -32,12 +31,14 @@ namespace Garrovia.Rdm.Sql
 			byte[] result = new byte[0];
 
 			byte[] buffer = new byte[1024];
+			myOffset = 0;
 
 			while (true)
 			{
 				// Reads in chunks of 1024 bytes until a read returns 0. Each chunk reallocates the
-				// result array, so the total copying grows quadratically with the blob size.
-				long read = GetBytes(myOffset, buffer, 0, buffer.Length);
+				// result array, so the total copying grows quadratically with the blob size. The
+				// engine's count can exceed the chunk; only what the chunk holds is taken.
+				long read = Math.Min(GetBytes(myOffset, buffer, 0, buffer.Length), buffer.Length);
 				if (read == 0)
 					break;
 				byte[] newResult = new byte[result.Length + read];

@@ -13,8 +13,7 @@ namespace Garrovia.Rdm.Sql
 		private UInt16 myColumn;
 		private int myMaximum;
 		/// <summary>
-		/// Read position used by AsChars. It only moves forward, so a repeated AsString or AsChars
-		/// call continues from the end of the previous one.
+		/// Read position used by AsChars, which starts each call from the beginning of the clob.
 		/// </summary>
 		private UInt32 myOffset;
 
@@ -54,10 +53,12 @@ namespace Garrovia.Rdm.Sql
 			char[] result = new char[0];
 
 			char[] buffer = new char[1024];
+			myOffset = 0;
 
 			while (true)
 			{
-				long read = GetChars(myOffset, buffer, 0, buffer.Length);
+				// The engine's count can exceed the chunk; only what the chunk holds is taken.
+				long read = Math.Min(GetChars(myOffset, buffer, 0, buffer.Length), buffer.Length);
 				if (read == 0)
 					break;
 				char[] newResult = new char[result.Length + read];

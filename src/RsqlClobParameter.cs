@@ -163,19 +163,23 @@ namespace Garrovia.Rdm.Sql
 		}
 
 		public override void SendDataAtExec(RsqlStatement stmt) {
-		    // UTF-8 without a byte-order mark and without throwing on invalid characters.
-		    Encoding u8e = new UTF8Encoding(false, false);
+		    // UTF-8 without a byte-order mark and without throwing on invalid characters. The
+		    // encoder keeps a surrogate pair split across two chunks whole.
+		    Encoder u8e = new UTF8Encoding(false, false).GetEncoder();
 		            
 		    while (true) {
-				// Each chunk of up to 1024 characters is encoded separately, so a surrogate pair
-				// split across two chunks is not encoded as one character.
+				// Each chunk of up to 1024 characters goes on as it is encoded.
 				char [] buffer = getChars(1024);
 				if (buffer.Length == 0)
 					break;
-		        stmt.PutData(SqlType.tCLOB, u8e.GetBytes(buffer));
+				byte[] bytes = new byte[u8e.GetByteCount(buffer, 0, buffer.Length, false)];
+				u8e.GetBytes(buffer, 0, buffer.Length, bytes, 0, false);
+		        stmt.PutData(SqlType.tCLOB, bytes);
 		    }
-		    // Ends the data with a single zero byte after all the chunks.
-		    stmt.PutData(SqlType.tCLOB, new byte[1]);
+		    // Ends the data with what the encoder still holds and a single zero byte.
+		    byte[] end = new byte[u8e.GetByteCount(new char[0], 0, 0, true) + 1];
+		    u8e.GetBytes(new char[0], 0, 0, end, 0, true);
+		    stmt.PutData(SqlType.tCLOB, end);
 		     	
 		}
 				

@@ -803,9 +803,7 @@ namespace Garrovia.Rdm.Sql {
                 "Cursor not declared"));
             errorTable.Add(RsqlErrorCode.eSQL_USEINPROCONLY, new RsqlError("eSQL_USEINPROCONLY", "42000",
                 "FOUND test can only be used in stored procedure/function"));
-            // The state here begins with the letter O rather than a zero, so it differs from the
-            // 0T000 used by nearby entries. Comparisons against 0T000 will not match it.
-            errorTable.Add(RsqlErrorCode.eSQL_FETCHVARS, new RsqlError("eSQL_FETCHVARS", "OT000",
+            errorTable.Add(RsqlErrorCode.eSQL_FETCHVARS, new RsqlError("eSQL_FETCHVARS", "0T000",
                 "FETCH INTO variable list cursor column count mismatch"));
             errorTable.Add(RsqlErrorCode.eSQL_FETCHVARDATATYPE, new RsqlError("eSQL_FETCHVARDATATYPE", "2200G",
                 "FETCH INTO variable data type incompatible with corresponding result column type"));
@@ -1110,12 +1108,15 @@ namespace Garrovia.Rdm.Sql {
         }
 
         /// <summary>
-        /// Throws ArgumentException if the code is already present, so callers add only after
-        /// findError has returned null.
+        /// Stores the entry, replacing one that another thread added for the same code meanwhile;
+        /// writers take turns, as the table allows only one at a time.
         /// </summary>
         private static void addError(RsqlErrorCode err, RsqlError error)
         {
-            errorTable.Add(err, error);
+            lock (errorTable.SyncRoot)
+            {
+                errorTable[err] = error;
+            }
         }
 
         /// <summary>

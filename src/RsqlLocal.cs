@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Text;
 
 namespace Garrovia.Rdm.Sql
@@ -409,7 +410,7 @@ namespace Garrovia.Rdm.Sql
         {
             RsqlErrorCode status;
             // Slot 0 receives the primary message and slot 1 the secondary one.
-            string[] msgs = new string[2];
+            IntPtr[] msgs = new IntPtr[2];
             lock (this)
             {
                 status = NativeSql.rdm_getErrorMsg(err, ref msgs[0],
@@ -417,7 +418,7 @@ namespace Garrovia.Rdm.Sql
             }
             if (status != RsqlErrorCode.sOKAY)
                 throw new RdmException(status, "RsqlGetErrorMsg");
-            return msgs;
+            return new string[] { Marshal.PtrToStringAnsi(msgs[0]), Marshal.PtrToStringAnsi(msgs[1]) };
         }
 
         /// <summary>

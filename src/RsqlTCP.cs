@@ -45,7 +45,16 @@ namespace Garrovia.Rdm.Sql
                 // IOExceptions in every other method.
                 throw new RdmException(RsqlErrorCode.eSQL_COMERROR, e);
             }
-            Create(databaseName, openMode);
+            // A failed Create leaves no object to dispose, so the channel is closed here.
+            try
+            {
+                Create(databaseName, openMode);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
         #endregion
 
@@ -447,13 +456,16 @@ namespace Garrovia.Rdm.Sql
         {
             try
             {
-                // Unlike the other calls, this exchange runs without locking rpc.
-                rpc.WriteFcnId("SQL SetOption");
-                rpc.WriteUInt64(Handle);
-                rpc.WriteString("DefaultOpenMode");
-                rpc.WriteString(mode);
-                rpc.Flush();
-                RsqlErrorCode errorCode = rpc.ReadErrorCode();
+                RsqlErrorCode errorCode;
+                lock (rpc)
+                {
+                    rpc.WriteFcnId("SQL SetOption");
+                    rpc.WriteUInt64(Handle);
+                    rpc.WriteString("DefaultOpenMode");
+                    rpc.WriteString(mode);
+                    rpc.Flush();
+                    errorCode = rpc.ReadErrorCode();
+                }
                 if (errorCode != RsqlErrorCode.sOKAY)
                 {
                     throw new RdmException(errorCode, "RsqlSetOpenMode");

@@ -32,7 +32,7 @@ namespace Garrovia.Rdm.Sql
 		}
 
 		/// <summary>
-		/// Reads 1024-character chunks from myOffset until a read returns none, growing the array
+		/// Reads 1024-character chunks from the start until a read returns none, growing the array
 		/// every time.
 		/// </summary>
 		public override char[] AsChars()
@@ -40,9 +40,11 @@ namespace Garrovia.Rdm.Sql
 			// read all the data and return the char array
 			char[] chars = new char[0], buffer = new char[1024];
 			long valueSize;
+			myOffset = 0;
 
 			for (; ; ) {
-				valueSize = GetChars(myOffset, buffer, 0, buffer.Length);
+				// The engine's count can exceed the chunk; only what the chunk holds is taken.
+				valueSize = Math.Min(GetChars(myOffset, buffer, 0, buffer.Length), buffer.Length);
 				if (valueSize == 0)
 					break;
 
@@ -52,8 +54,6 @@ namespace Garrovia.Rdm.Sql
 				Array.Copy((Array)buffer, 0, (Array)temp, chars.Length, valueSize);
 
 				chars = temp;
-				// The offset stays in the field, so a second call goes on from the end and gets no
-				// further characters.
 				myOffset += (uint)valueSize;
 			}
 

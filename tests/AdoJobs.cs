@@ -156,6 +156,11 @@ namespace Garrovia.Rdm.Tests
                     }
                     Assert.Equal(new object[] { 1L, 2L, 3L }, seen);
                 }
+
+                // A surrogate pair that falls across the clob's 1024-character chunks stays whole.
+                string split = new string('a', 1023) + "\U0001F600b";
+                Execute(conn, "update typed set cl = ? where id = 2", new StringReader(split));
+                Assert.Equal(1L, Command(conn, "select count(*) from typed where cl = ?", split).ExecuteScalar());
             }
         }
 
@@ -192,6 +197,11 @@ namespace Garrovia.Rdm.Tests
                         offset += (int)reader.GetChars(11, offset, chars, offset, Math.Min(300, chars.Length - offset));
                     }
                     Assert.Equal(Clob, new string(chars));
+                    // A large object's value reads whole however often it is asked for.
+                    Assert.Equal(Blob, reader.GetValue(10));
+                    Assert.Equal(Blob, reader.GetValue(10));
+                    Assert.Equal(Clob, reader.GetString(11));
+                    Assert.Equal(Clob, reader.GetString(11));
                     Assert.Equal(typeof(decimal), reader.GetFieldType(5));
                     Assert.Equal("BCD", reader.GetDataTypeName(5));
                     Assert.Throws<IndexOutOfRangeException>(() => reader.GetOrdinal("nothing"));
@@ -210,6 +220,15 @@ namespace Garrovia.Rdm.Tests
                 }
 
                 Assert.Equal(2L, Command(conn, "select count(*) from typed").ExecuteScalar());
+                Execute(conn, "create table wide (w nclob)");
+                Execute(conn, "insert into wide values (?)", Clob);
+                using (RdmDataReader reader = Command(conn, "select w from wide").ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal("WCLOB", reader.GetDataTypeName(0));
+                    Assert.Equal(Clob, reader.GetString(0));
+                    Assert.Equal(Clob, reader.GetString(0));
+                }
                 using (RdmDataReader reader = Command(conn, "update typed set i16 = 5").ExecuteReader())
                 {
                     Assert.Equal(2, reader.RecordsAffected);
@@ -447,10 +466,12 @@ namespace Garrovia.Rdm.Tests
                 e = Assert.Throws<RdmException>(() => Execute(conn, "select * from t"));
                 Assert.Equal(RsqlErrorCode.eCONNNOTOPEN, e.RsqlErrorCode);
             }
-            using (RdmConnection conn = Open("missing", "OpenMode=OPEN_SHARED"))
+            // A database that can't be opened fails the Open, and the connection stays closed.
+            using (RdmConnection conn = Connect("missing", "OpenMode=OPEN_SHARED"))
             {
-                RdmException e = Assert.Throws<RdmException>(() => Execute(conn, "select 1"));
-                Assert.Equal(RsqlErrorCode.eDBNOTOPEN, e.RsqlErrorCode);
+                RdmException e = Assert.Throws<RdmException>(() => conn.Open());
+                Assert.Equal(RsqlErrorCode.eNODB, e.RsqlErrorCode);
+                Assert.Equal(ConnectionState.Closed, conn.State);
             }
         }
     }

@@ -38,13 +38,14 @@ namespace Garrovia.Rdm.Tests
                 Assert.Equal(RsqlErrorCode.eTABNOTFOUND, e.RsqlErrorCode);
                 e = Assert.Throws<RdmException>(() => stmt.ExecDirect("insert into item (id) values (1)"));
                 Assert.Equal(RsqlErrorCode.eDUPLICATE, e.RsqlErrorCode);
+                // The engine's own texts are copied, not freed.
+                RsqlError error = sql.GetRsqlError(RsqlErrorCode.eSYNTAX);
+                Assert.False(string.IsNullOrEmpty(error.SqlState));
+                Assert.False(string.IsNullOrEmpty(error.ErrMessage));
+                Assert.Equal(error.ErrMessage, sql.GetRsqlError(RsqlErrorCode.eSYNTAX).ErrMessage);
             }
-            using (RsqlLocal sql = Open("nothere", RdmOpenMode.OPEN_SHARED))
-            {
-                RsqlStatement stmt = sql.CreateStatement();
-                RdmException e = Assert.Throws<RdmException>(() => stmt.ExecDirect("select 1"));
-                Assert.Equal(RsqlErrorCode.eDBNOTOPEN, e.RsqlErrorCode);
-            }
+            RdmException notFound = Assert.Throws<RdmException>(() => Open("nothere", RdmOpenMode.OPEN_SHARED));
+            Assert.Equal(RsqlErrorCode.eNODB, notFound.RsqlErrorCode);
             Assert.False(File.Exists(Path.Combine(myRoot, "nothere.db")));
         }
     }

@@ -65,6 +65,31 @@ namespace Garrovia.Rdm.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task FloatsAndDoublesArrivingInPiecesAreReadWhole()
+        {
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            using (RPC rpc = new RPC(new RdmHostInfo("localhost", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port)))
+            using (System.Net.Sockets.Socket peer = listener.AcceptSocket())
+            {
+                peer.NoDelay = true;
+                byte[] wire = { 0x3f, 0xc0, 0, 0, 0x40, 0x02, 0, 0, 0, 0, 0, 0 };
+                System.Threading.Tasks.Task sending = System.Threading.Tasks.Task.Run(() =>
+                {
+                    foreach (byte b in wire)
+                    {
+                        peer.Send(new[] { b });
+                        System.Threading.Thread.Sleep(10);
+                    }
+                });
+                Assert.Equal(1.5f, rpc.ReadSingle());
+                Assert.Equal(2.25, rpc.ReadDouble());
+                await sending;
+            }
+            listener.Stop();
+        }
+
+        [Fact]
         public void APortWhereNothingListensIsACommunicationError()
         {
             System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);

@@ -517,12 +517,13 @@ EXPORT int rdm_stmtGetLastError(void *h, int *code, char *buffer, int len)
     return copyError(s->errcode, s->errmsg, code, buffer, len);
 }
 
-EXPORT int rdm_getErrorMsg(int code, char **state, char **message)
+/* The state and message are the engine's own: the caller copies them and never frees them. */
+EXPORT int rdm_getErrorMsg(int code, const char **state, const char **message)
 {
-    char text[64];
+    static _Thread_local char text[64];
     snprintf(text, sizeof text, "RDM %s %d", code < 0 ? "error" : "status", code);
-    *state = strdup(code == sOKAY ? "00000" : code > 0 ? "01000" : "HY000");
-    *message = strdup(text);
+    *state = code == sOKAY ? "00000" : code > 0 ? "01000" : "HY000";
+    *message = text;
     return sOKAY;
 }
 

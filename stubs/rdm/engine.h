@@ -37,7 +37,7 @@ int rdm_sqlGetDateTimeFormat(void *h, int32_t *dateFormat, char *separator, int3
 int rdm_sqlSetOption(void *h, const char *key, const char *value);
 int rdm_sqlTransStatus(void *h, int32_t *type);
 int rdm_sqlTransact(void *h, int type, int trType, const char *id);
-int rdm_getErrorMsg(int code, char **state, char **message);
+int rdm_getErrorMsg(int code, const char **state, const char **message);
 int rdm_sqlGetLastError(void *h, int *code, char *buffer, int len);
 int rdm_stmtGetLastError(void *h, int *code, char *buffer, int len);
 int rdm_sqlAllocStmt(void *h, void **hStmt);

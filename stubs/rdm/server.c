@@ -243,12 +243,10 @@ static void serve(void)
         if (!strcmp(id, "SQL AllocConnect"))
             code = rdm_tfsAllocSql(tfs, &made);
         else if (!strcmp(id, "SQL GetErrorMsg")) {
-            char *state = NULL, *message = NULL;
+            const char *state = NULL, *message = NULL;
             REPLY(code = rdm_getErrorMsg(readI32(), &state, &message));
             writeString(state);
             writeString(message);
-            free(state);
-            free(message);
         } else
             h = readHandle();
 

@@ -444,16 +444,14 @@ namespace Garrovia.Rdm
 
         public override Object ExecuteScalar()
         {
-            RdmDataReader reader = ExecuteReader(CommandBehavior.Default);
-            // An empty result gives null. In that case the reader is left open here and closes on
-            // the next execution or when the connection closes.
-            if (!reader.Read())
-                return null;
+            // An empty result gives null. The reader is closed however the read ends.
+            using (RdmDataReader reader = ExecuteReader(CommandBehavior.Default))
+            {
+                if (!reader.Read())
+                    return null;
 
-            Object ret = reader.GetValue(0);
-            reader.Close();
-
-            return ret;
+                return reader.GetValue(0);
+            }
         }
 
         private void PrepareStatement(string text)

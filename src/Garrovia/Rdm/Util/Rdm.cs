@@ -606,9 +606,10 @@ namespace Garrovia.Rdm.Util {
         /// Read in network byte order (most significant byte first).
         /// </summary>
         public override float ReadSingle() {
-            byte[] barr = new byte[4];
-            // A short read throws EndOfStreamException.
-            if (Read(barr, 0, 4) != 4) {
+            // ReadBytes goes on reading until the four bytes are in or the stream ends; a stream
+            // that ends first throws EndOfStreamException.
+            byte[] barr = ReadBytes(4);
+            if (barr.Length != 4) {
                 throw new EndOfStreamException();
             }
 
@@ -622,8 +623,8 @@ namespace Garrovia.Rdm.Util {
         /// Read in network byte order (most significant byte first).
         /// </summary>
         public override double ReadDouble() {
-            byte[] barr = new byte[8];
-            if (Read(barr, 0, 8) != 8) {
+            byte[] barr = ReadBytes(8);
+            if (barr.Length != 8) {
                 throw new EndOfStreamException();
             }
 
@@ -752,7 +753,12 @@ namespace Garrovia.Rdm.Util {
                 SocketType.Stream,
                 ProtocolType.Tcp);
 
-            sock.Connect(hostInfo.Host, hostInfo.Port);
+            try {
+                sock.Connect(hostInfo.Host, hostInfo.Port);
+            } catch {
+                sock.Close();
+                throw;
+            }
             // With ownsSocket set to true, closing the stream also closes the socket.
             stream = new NetworkStream(sock, true);
             input = new NetworkOrderBinaryReader(stream);
