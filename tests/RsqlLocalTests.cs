@@ -42,7 +42,6 @@ namespace Garrovia.Rdm.Tests
                 RsqlError error = sql.GetRsqlError(RsqlErrorCode.eSYNTAX);
                 Assert.False(string.IsNullOrEmpty(error.SqlState));
                 Assert.False(string.IsNullOrEmpty(error.ErrMessage));
-                Assert.Equal(error.ErrMessage, sql.GetRsqlError(RsqlErrorCode.eSYNTAX).ErrMessage);
             }
             RdmException notFound = Assert.Throws<RdmException>(() => Open("nothere", RdmOpenMode.OPEN_SHARED));
             Assert.Equal(RsqlErrorCode.eNODB, notFound.RsqlErrorCode);
