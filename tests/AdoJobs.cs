@@ -229,6 +229,19 @@ namespace Garrovia.Rdm.Tests
                     Assert.Equal(Clob, reader.GetString(0));
                     Assert.Equal(Clob, reader.GetString(0));
                 }
+                // A surrogate pair across the 1024-character chunks reads back whole, narrow and wide.
+                string split = new string('a', 1023) + "\U0001F33Ftail";
+                Execute(conn, "create table pair (c clob, w nclob)");
+                RdmCommand insert = new RdmCommand("insert into pair values (?, ?)", conn);
+                insert.Parameters.Add(new RdmParameter { RdmType = RdmType.Clob, Value = split });
+                insert.Parameters.Add(new RdmParameter { RdmType = RdmType.Clob, Value = split });
+                insert.ExecuteNonQuery();
+                Assert.Equal(split, Command(conn, "select c from pair").ExecuteScalar());
+                using (RdmDataReader reader = Command(conn, "select w from pair").ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(split, reader.GetString(0));
+                }
                 using (RdmDataReader reader = Command(conn, "update typed set i16 = 5").ExecuteReader())
                 {
                     Assert.Equal(2, reader.RecordsAffected);

@@ -1289,20 +1289,26 @@ EXPORT int rdm_stmtGetColumnBlob(void *h, uint16_t col, uint64_t offset, void *d
     return sOKAY;
 }
 
+/* Clob lengths and offsets count UTF-16 units, as .NET does: a four-byte sequence is a pair, two units. */
+static size_t utf16Units(unsigned char byte)
+{
+    return (byte & 0xc0) == 0x80 ? 0 : (byte & 0xf8) == 0xf0 ? 2 : 1;
+}
+
 static size_t utf8Chars(const char *t, size_t bytes)
 {
     size_t n = 0;
     for (size_t i = 0; i < bytes; i++)
-        n += ((unsigned char)t[i] & 0xc0) != 0x80;
+        n += utf16Units((unsigned char)t[i]);
     return n;
 }
 
+/* The bytes of at most chars units, ending before a pair that does not fit whole. */
 static size_t utf8Skip(const char *t, size_t bytes, uint64_t chars)
 {
     size_t i = 0;
-    for (; i < bytes; i++)
-        if (((unsigned char)t[i] & 0xc0) != 0x80 && chars-- == 0)
-            break;
+    for (; i < bytes && utf16Units((unsigned char)t[i]) <= chars; i++)
+        chars -= utf16Units((unsigned char)t[i]);
     return i;
 }
 
@@ -1344,6 +1350,8 @@ EXPORT int rdm_stmtGetColumnWClob(void *h, uint16_t col, uint64_t offset, uint16
         return sNODATA;
     }
     *length = total - offset < len - 1 ? total - offset : len - 1;
+    if ((text[offset + *length - 1] & 0xfc00) == 0xd800)
+        --*length; /* a pair's first half: the pair goes whole into the next chunk */
     memcpy(data, text + offset, *length * 2);
     data[*length] = 0;
     return sOKAY;
