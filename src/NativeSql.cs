@@ -355,11 +355,11 @@ namespace Garrovia.Rdm.Sql
         internal static extern RsqlErrorCode rdm_stmtGetColumnType(IntPtr hstmt, ushort columnNumber, out SqlType type); // type = sqlType
 
         /// <summary>
-        /// The out value is named numParams, but that is only its name; the return code signals
-        /// when no more rows are left.
+        /// The out value is the row's column count; the return code signals when no more rows are
+        /// left.
         /// </summary>
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        internal static extern RsqlErrorCode rdm_stmtFetch(IntPtr hstmt, IntPtr result, out ushort numParams);
+        internal static extern RsqlErrorCode rdm_stmtFetch(IntPtr hstmt, IntPtr result, out ushort numColumns);
 
         // column descriptions
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]

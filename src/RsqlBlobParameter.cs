@@ -177,15 +177,15 @@ namespace Garrovia.Rdm.Sql
 			Int64 actual = 0;
 			while (actual != max)
 			{
-				int t2r = 100;
+				int toRead = 100;
 				// Caps this step at the part of the request still unread.
-				if (max != -1 && max - actual < t2r)
-					t2r = (int) (max - actual);
-				if (maxlen > 0 && maxlen - read < t2r)
-					t2r = (int) (maxlen - read);
-				if (t2r == 0)
+				if (max != -1 && max - actual < toRead)
+					toRead = (int) (max - actual);
+				if (maxlen > 0 && maxlen - read < toRead)
+					toRead = (int) (maxlen - read);
+				if (toRead == 0)
 					break;
-				int r = stream.Read(buff, 0, t2r);
+				int r = stream.Read(buff, 0, toRead);
 				if (r == 0)
 					break;				
 				ms.Write(buff, 0, r);

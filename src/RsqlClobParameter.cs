@@ -165,20 +165,20 @@ namespace Garrovia.Rdm.Sql
 		public override void SendDataAtExec(RsqlStatement stmt) {
 		    // UTF-8 without a byte-order mark and without throwing on invalid characters. The
 		    // encoder keeps a surrogate pair split across two chunks whole.
-		    Encoder u8e = new UTF8Encoding(false, false).GetEncoder();
+		    Encoder encoder = new UTF8Encoding(false, false).GetEncoder();
 		            
 		    while (true) {
 				// Each chunk of up to 1024 characters goes on as it is encoded.
 				char [] buffer = getChars(1024);
 				if (buffer.Length == 0)
 					break;
-				byte[] bytes = new byte[u8e.GetByteCount(buffer, 0, buffer.Length, false)];
-				u8e.GetBytes(buffer, 0, buffer.Length, bytes, 0, false);
+				byte[] bytes = new byte[encoder.GetByteCount(buffer, 0, buffer.Length, false)];
+				encoder.GetBytes(buffer, 0, buffer.Length, bytes, 0, false);
 		        stmt.PutData(SqlType.tCLOB, bytes);
 		    }
 		    // Ends the data with what the encoder still holds and a single zero byte.
-		    byte[] end = new byte[u8e.GetByteCount(new char[0], 0, 0, true) + 1];
-		    u8e.GetBytes(new char[0], 0, 0, end, 0, true);
+		    byte[] end = new byte[encoder.GetByteCount(new char[0], 0, 0, true) + 1];
+		    encoder.GetBytes(new char[0], 0, 0, end, 0, true);
 		    stmt.PutData(SqlType.tCLOB, end);
 		     	
 		}
@@ -197,14 +197,14 @@ namespace Garrovia.Rdm.Sql
 			Int64 actual = 0;
 			while (actual != max)
 			{
-				int t2r = 100;
-				if (max != -1 && max - actual < t2r)
-					t2r = (int) (max - actual);
-				if (maxlen > 0 && maxlen - read < t2r)
-					t2r = (int) (maxlen - read);
-				if (t2r == 0)
+				int toRead = 100;
+				if (max != -1 && max - actual < toRead)
+					toRead = (int) (max - actual);
+				if (maxlen > 0 && maxlen - read < toRead)
+					toRead = (int) (maxlen - read);
+				if (toRead == 0)
 					break;
-				int r = stream.Read(buff, 0, t2r);
+				int r = stream.Read(buff, 0, toRead);
 				if (r == 0)
 					break;				
 				stringWriter.Write(buff, 0, r);

@@ -24,8 +24,7 @@ namespace Garrovia.Rdm.Sql
         {
             SqlType type;
             Int16 size, length, prec, scale, flags;
-            UInt64 colName;
-            UInt64 length1;
+            UInt64 nameLength;
             StringBuilder sb;
             RsqlErrorCode status;
 
@@ -34,7 +33,7 @@ namespace Garrovia.Rdm.Sql
                 // First call passes no buffers and only asks for the column name length.
                 status = NativeSql.rdm_stmtGetColDescr((IntPtr)(Int64)Statement.Handle,
                                                         ColumnNumber,
-                                                        IntPtr.Zero, 0, out colName,
+                                                        IntPtr.Zero, 0, out nameLength,
                                                         IntPtr.Zero,
                                                         IntPtr.Zero, IntPtr.Zero,
                                                         IntPtr.Zero,
@@ -44,14 +43,13 @@ namespace Garrovia.Rdm.Sql
             if (status != RsqlErrorCode.sOKAY)
                 throw new RdmException(status, "SqlGetColDescr");
 
-            length1 = colName;
             // One extra slot holds the terminator, e.g. a 4-character name needs capacity 5.
-            sb = new StringBuilder(((int)length1) + 1);  //make room for null character
+            sb = new StringBuilder(((int)nameLength) + 1);  //make room for null character
             lock (Statement.Rsql) {
                 // The status of this second call is not checked.
                 status = NativeSql.rdm_stmtGetColDescr((IntPtr)(Int64)Statement.Handle,
                                                         ColumnNumber,
-                                                        sb, length1 + 1, IntPtr.Zero,
+                                                        sb, nameLength + 1, IntPtr.Zero,
                                                         out type, out size, out length, out prec,
                                                         out scale,
                                                         out flags);

@@ -14,7 +14,7 @@ namespace Garrovia.Rdm.Sql
 		{
 			AssignMethod = stmt.AssignTimeParam;
 			this.time = time;
-			this.i = DateTimeConverter.RTimeFromTime(time);
+			this.rtime = DateTimeConverter.RTimeFromTime(time);
 		}
 
 		public override string AsString()
@@ -24,31 +24,31 @@ namespace Garrovia.Rdm.Sql
 
 		public override byte[] AsBytes()
 		{
-			return BitConverter.GetBytes(i);
+			return BitConverter.GetBytes(rtime);
 		}
 
 		public override int AsInt32()
 		{
-			return i;
+			return rtime;
 		}
 
 		public override long AsInt64()
 		{
-			return i;
+			return rtime;
 		}
 
 		public override int AsTime()
 		{
-			return i;
+			return rtime;
 		}
 
 		public override TimestampVal AsTimestamp()
 		{
 			// As a timestamp, the time is paired with date value 0.
-			return new TimestampVal(0, i);
+			return new TimestampVal(0, rtime);
 		}
 
-		int i;
+		int rtime;
 		DateTime time;
 	}
 }

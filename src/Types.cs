@@ -1,6 +1,6 @@
 namespace Garrovia.Rdm.Sql {
     /// <summary>
-    /// Provides a photomap of SQL SQLTYPE values as they appear in RDM, which are consistent with SQLTYPE values defined in SQL/CLI (database interface).  
+    /// Provides a map of SQL SQLTYPE values as they appear in RDM, which are consistent with SQLTYPE values defined in SQL/CLI (database interface).  
     /// When retrieving data through the InputColumn and InputParameter functions, cast the data to this type before comparison purposes.
     /// </summary>
     public enum SqlType {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Garrovia.Rdm.Tests
 {
     /// <summary>
-    /// The RSQL-layer job (J13), the same through RsqlLocal and RsqlTCP.
+    /// The RSQL-layer job, the same through RsqlLocal and RsqlTCP.
     /// </summary>
     public static class RsqlJob
     {
