@@ -38,19 +38,19 @@ namespace Garrovia.Rdm.Sql
 		}
 		
 		public override int AsInt32() {
-			return (int) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 				
 		public override long AsInt64() {
-			return (long) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 				
 		public override float AsSingle() {
-			return (float) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 
 		public override double AsDouble() {
-			return (double) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 
 		public override decimal AsDecimal() {

@@ -65,7 +65,7 @@ namespace Garrovia.Rdm.Sql
 		/// </summary>
 		/// <returns>int</returns>		
 		public override int AsInt32() {
-			return (int) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 				
 		/// <summary>
@@ -73,7 +73,7 @@ namespace Garrovia.Rdm.Sql
 		/// </summary>
 		/// <returns>long</returns>		
 		public override long AsInt64() {
-			return (long) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 				
 		/// <summary>
@@ -81,7 +81,7 @@ namespace Garrovia.Rdm.Sql
 		/// </summary>
 		/// <returns>single</returns>		
 		public override float AsSingle() {
-			return (float) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 
 		/// <summary>
@@ -89,7 +89,7 @@ namespace Garrovia.Rdm.Sql
 		/// </summary>
 		/// <returns>double</returns>		
 		public override double AsDouble() {
-			return (double) (data ? 1 : 0);
+			return data ? 1 : 0;
 		}
 
 		/// <summary>

@@ -189,9 +189,6 @@ namespace Garrovia.Rdm.Sql
 		/// </summary>
 		private char[] getChars(Int64 max)
 		{
-			char[] result;
-			
-			
 			char [] buff = new char[100];
 			StringWriter stringWriter = new StringWriter(CultureInfo.CurrentCulture);
 			Int64 actual = 0;
@@ -212,9 +209,7 @@ namespace Garrovia.Rdm.Sql
 				actual += r;
 			}
 			
-			result = stringWriter.ToString().ToCharArray();
-
-			return result;
+			return stringWriter.ToString().ToCharArray();
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace Garrovia.Rdm.Sql
         public override bool AsBoolean()
         {
             // Only exact zero is false; NaN and any nonzero value give true.
-            return (this.data == 0 ? false : true);
+            return (this.data != 0);
         }
 
         public override sbyte AsSByte()

@@ -34,7 +34,7 @@ namespace Garrovia.Rdm.Sql
 
         public override bool AsBoolean()
         {
-            return (this.data == 0 ? false : true);
+            return (this.data != 0);
         }
 
         public override sbyte AsSByte()
@@ -61,17 +61,17 @@ namespace Garrovia.Rdm.Sql
         public override float AsSingle()
         {
             // Integers above 2^24 in magnitude can lose precision as float.
-            return ((float)this.data);
+            return (this.data);
         }
 
         public override Double AsDouble()
         {
-            return ((double)this.data);
+            return (this.data);
         }
 
         public override decimal AsDecimal()
         {
-            return ((decimal)this.data);
+            return (this.data);
         }
     }
 }

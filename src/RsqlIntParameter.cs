@@ -35,7 +35,7 @@ namespace Garrovia.Rdm.Sql
 
         public override bool AsBoolean()
         {
-            return (this.data == 0 ? false : true);
+            return (this.data != 0);
         }
 
         public override sbyte AsSByte()
@@ -62,12 +62,12 @@ namespace Garrovia.Rdm.Sql
 
         public override float AsSingle()
         {
-            return ((float)this.data);
+            return (this.data);
         }
 
         public override Double AsDouble()
         {
-            return ((double)this.data);
+            return (this.data);
         }
 
         public override int AsDate()
@@ -83,7 +83,7 @@ namespace Garrovia.Rdm.Sql
 
         public override decimal AsDecimal()
         {
-            return ((decimal)this.data);
+            return (this.data);
         }
     }
 }

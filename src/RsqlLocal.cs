@@ -204,8 +204,7 @@ namespace Garrovia.Rdm.Sql
         /// <returns>The RSQL statement object</returns>        
         public override RsqlStatement CreateStatement()
         {
-            RsqlStatement stmt = new RsqlLocalStatement(this);
-            return (stmt);
+            return new RsqlLocalStatement(this);
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace Garrovia.Rdm.Sql
             this.Precision = prec;
             this.Scale = scale;
             // Any nonzero flags value marks the column as nullable.
-            this.Nullable = ((flags == 0) ? false : true);
+            this.Nullable = flags != 0;
         }
 
         /// <summary>
@@ -81,10 +81,10 @@ namespace Garrovia.Rdm.Sql
                 status = NativeSql.rdm_stmtGetTableName((System.IntPtr)(Int64)this.Statement.Handle,
                                                         this.ColumnNumber,
                                                         System.IntPtr.Zero,
-                                                        (UInt64)0,
+                                                        0,
                                                         out dbNameLen,
                                                         System.IntPtr.Zero,
-                                                        (UInt64)0,
+                                                        0,
                                                         out tableNameLen);
             }
 
@@ -103,10 +103,10 @@ namespace Garrovia.Rdm.Sql
                 status = NativeSql.rdm_stmtGetTableName((IntPtr)(Int64)this.Statement.Handle,
                                                         this.ColumnNumber,
                                                         stringBuilderDb,
-                                                        (UInt64)(dbNameLen + 1),
+                                                        dbNameLen + 1,
                                                         System.IntPtr.Zero,
                                                         stringBuilderTable,
-                                                        (UInt64)(tableNameLen + 1),
+                                                        tableNameLen + 1,
                                                         System.IntPtr.Zero);
             }
             // The message names SqlGetTableName here, while the first-pass failure reports

@@ -228,7 +228,7 @@ namespace Garrovia.Rdm.Sql
 
         protected override void SqlAssignStringParam(ushort parameterNumber, RsqlParameter parameter)
         {
-            string value = (string)(parameter.AsString());
+            string value = parameter.AsString();
             RsqlErrorCode sqlCode;
             lock (Rsql)
             {
@@ -242,7 +242,7 @@ namespace Garrovia.Rdm.Sql
 
         protected override void SqlAssignWStringParam(ushort parameterNumber, RsqlParameter parameter)
         {
-            string value = (string)(parameter.AsString());
+            string value = parameter.AsString();
             RsqlErrorCode sqlCode;
             lock (Rsql)
             {

@@ -50,7 +50,7 @@ namespace Garrovia.Rdm.Sql
 
         public override long AsInt64()
         {
-            return (Int64)data;
+            return data;
         }
 
         public override float AsSingle()

@@ -36,7 +36,7 @@ namespace Garrovia.Rdm.Sql
 
         public override sbyte AsSByte()
         {
-            return (sbyte)data;
+            return data;
         }
 
         public override short AsInt16()
@@ -67,12 +67,12 @@ namespace Garrovia.Rdm.Sql
         public override int AsDate()
         {
             // The raw number is passed on as the engine's integer date form without conversion.
-            return (Int32)data;
+            return data;
         }
 
         public override int AsTime()
         {
-            return (Int32)data;
+            return data;
         }
         
         public override decimal AsDecimal()

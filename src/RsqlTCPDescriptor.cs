@@ -59,11 +59,11 @@ namespace Garrovia.Rdm.Sql
                     ColumnType = Rsql.ConvertToSqlType(rpc.ReadInt32());
                     // Width, precision and scale are each 16-bit values and must be read in this
                     // order after the type.
-                    Width = (short)rpc.ReadInt16();
-                    Precision = (short)rpc.ReadInt16();
-                    Scale = (short)rpc.ReadInt16();
+                    Width = rpc.ReadInt16();
+                    Precision = rpc.ReadInt16();
+                    Scale = rpc.ReadInt16();
                     // Any nonzero flag means the column accepts nulls.
-                    Nullable = (((rpc.ReadInt16() == 0) ? 0 : 1) != 0) ? true : false;
+                    Nullable = rpc.ReadInt16() != 0;
                 }
             }
             catch (IOException e)

@@ -28,9 +28,9 @@ namespace Garrovia.Rdm.Sql
 			byte[] a = new byte[8], b;
 
 			b = BitConverter.GetBytes(ts.Date);
-			Array.Copy((Array)b, 0, (Array)a, 0, 4);
+			Array.Copy(b, 0, a, 0, 4);
 			b = BitConverter.GetBytes(ts.Time);
-			Array.Copy((Array)b, 0, (Array)a, 4, 4);
+			Array.Copy(b, 0, a, 4, 4);
 
 			return a;
 		}

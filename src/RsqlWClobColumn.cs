@@ -50,8 +50,8 @@ namespace Garrovia.Rdm.Sql
 
 				// add data to our array
 				char[] temp = new char[chars.Length + valueSize];
-				Array.Copy((Array)chars, (Array)temp, chars.Length);
-				Array.Copy((Array)buffer, 0, (Array)temp, chars.Length, valueSize);
+				Array.Copy(chars, temp, chars.Length);
+				Array.Copy(buffer, 0, temp, chars.Length, valueSize);
 
 				chars = temp;
 				myOffset += (uint)valueSize;
@@ -105,13 +105,13 @@ namespace Garrovia.Rdm.Sql
 
 			if (offset < 0) {
 				throw new ArgumentException(
-					String.Format("Invalid offset supplied"),
+					"Invalid offset supplied",
 					"offset"
 					);
 			}
 
 			if (bufferOffset < 0 || bufferOffset + length > buffer.Length) {
-				throw new ArgumentOutOfRangeException("bufferOffset", String.Format("invalid range"));
+				throw new ArgumentOutOfRangeException("bufferOffset", "invalid range");
 			}
 
 			// With a positive maximum, reads are clipped to the first myMaximum characters; at or
@@ -156,9 +156,9 @@ namespace Garrovia.Rdm.Sql
 				}
 
 				if ((realSize > 0)) {
-					Array.Copy((Array)buff,
+					Array.Copy(buff,
 					        0,
-					        (Array)buffer,
+					        buffer,
 					        bufferOffset,
 					        Math.Min(realSize, buffer.Length - bufferOffset));
 				}

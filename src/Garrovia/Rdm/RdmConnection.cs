@@ -70,7 +70,7 @@ namespace Garrovia.Rdm
             mySql = null;
             // The state is assigned through the property. Because myState already starts as
             // Closed, no StateChange event fires during construction.
-            ConnectionState = (ConnectionState) ConnectionState.Closed;
+            ConnectionState = ConnectionState.Closed;
             myHostinfo = null;
             // The connection string is assigned through the property, which also resets all
             // options. Because mySql is set to null just before, this assignment cannot hit the
@@ -136,14 +136,13 @@ namespace Garrovia.Rdm
             set {
                 // The open mode is fixed once the engine session exists, because Open passes it to
                 // the engine constructor.
-                RdmOpenMode newOpenMode = (RdmOpenMode) value;
-                if (myOpenMode != newOpenMode)
+                if (myOpenMode != value)
                 {
                     if (mySql != null)
                     {
                         throw new System.ArgumentException("Cannot change the open mode while the connection is open");
                      }
-                    myOpenMode = newOpenMode;
+                    myOpenMode = value;
                 }
             }
         }
