@@ -277,14 +277,14 @@ namespace Garrovia.Rdm.Sql
 		/// handle is always cleared; SqlFree runs even if disconnect fails.
 		/// </summary>
 		public void Free() {
-			if (myHandle != 0L) {
+			if (myHandle != Rsql.InvalidHandle) {
 				try {
                     SqlDisconnect();
 				} catch (RdmException) {}
 				try {
 				    SqlFree();
 				} catch (RdmException) {}
-				myHandle = 0L;
+				myHandle = Rsql.InvalidHandle;
 			}
 		}
 

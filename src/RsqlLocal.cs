@@ -108,12 +108,12 @@ namespace Garrovia.Rdm.Sql
         private void _Dispose()
         {
             // free the SQL connection
-            if (this.Handle != 0) {
+            if (this.Handle != Rsql.InvalidHandle) {
                 // Must free sql before TFS
                 IntPtr localSql = (IntPtr)(Int64)this.Handle;
                 // Zeroed before the free so a repeat call, or the finalizer, never frees the
                 // handle twice.
-                this.Handle = 0;
+                this.Handle = Rsql.InvalidHandle;
                 // The SQL handle is freed before the TFS it was allocated from; the result is
                 // ignored because this also runs in the finalizer.
                 NativeSql.rdm_sqlFree(localSql);
@@ -164,7 +164,7 @@ namespace Garrovia.Rdm.Sql
             if (err != RsqlErrorCode.sOKAY)
                 throw new RdmException(err, "SqlFree");
             // Cleared before Dispose so _Dispose skips a second free of the SQL handle.
-            this.Handle = 0;
+            this.Handle = Rsql.InvalidHandle;
             // Also frees the TFS and suppresses finalization, so the connection cannot be used
             // afterwards.
             this.Dispose();  //Free the tfs handle

@@ -53,10 +53,10 @@ namespace Garrovia.Rdm.Sql
         {
             // Handle is cleared before the native free, so a second call, whether from Dispose or
             // the finalizer, finds zero and does nothing.
-            if (Handle != 0)
+            if (Handle != Rsql.InvalidHandle)
             {
                 IntPtr hnd = (IntPtr)(long)Handle;
-                Handle = 0;
+                Handle = Rsql.InvalidHandle;
                 lock (Rsql)
                 {
                     NativeSql.rdm_stmtFree(hnd);
@@ -106,7 +106,7 @@ namespace Garrovia.Rdm.Sql
             {
                 sqlCode = NativeSql.rdm_stmtFree((IntPtr)(long)Handle);
             }
-            Handle = 0;
+            Handle = Rsql.InvalidHandle;
             if (sqlCode != RsqlErrorCode.sOKAY)
             {
                 throw new RdmException(sqlCode, "SqlFreeStmt");

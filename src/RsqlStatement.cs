@@ -117,7 +117,7 @@ namespace Garrovia.Rdm.Sql
             myColumnCount = 0;
             myRowCount = 0;
             myMaxFieldSize = 0;
-            myHandle = 0;
+            myHandle = Rsql.InvalidHandle;
             SqlAllocStmt();
         }
         
@@ -267,7 +267,7 @@ namespace Garrovia.Rdm.Sql
         /// </summary>
         public void Close()
         {
-            if (myHandle != 0)
+            if (myHandle != Rsql.InvalidHandle)
             {
                 SqlCloseStmt();
             }
@@ -275,12 +275,12 @@ namespace Garrovia.Rdm.Sql
 
         public void Free()
         {
-            if (myHandle != 0)
+            if (myHandle != Rsql.InvalidHandle)
             {
                 SqlFreeStmt();
                 // Zeroing the handle makes Free idempotent and makes later calls fail in
                 // CheckHandle.
-                myHandle = 0;
+                myHandle = Rsql.InvalidHandle;
             }
         }
 
@@ -467,7 +467,7 @@ namespace Garrovia.Rdm.Sql
         /// </summary>
         private void CheckHandle()
         {
-            if (myHandle == 0)
+            if (myHandle == Rsql.InvalidHandle)
             {
                 throw new RdmException(RsqlErrorCode.eINVHANDLE);
             }

@@ -1,7 +1,5 @@
 #pragma warning disable 1591
 
-#pragma warning disable 1591
-
 namespace Garrovia.Rdm.Sql
 {
 	using System.Runtime.CompilerServices;

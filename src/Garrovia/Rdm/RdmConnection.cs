@@ -1318,7 +1318,7 @@ namespace Garrovia.Rdm
             get
             {
                 // get the RDM version
-                    return "14.1.3194";
+                return RdmVersion.Version;
             }
         }
 
